@@ -49,6 +49,7 @@ public class Tips : MonoBehaviour {
 		tip.anchoredPosition = new Vector2(50, -pos);
 
 		// tween
+		gameObject.SetActive(true);
 		Tween.CanvasGroupAlpha(canvasGroup, 1, .5f, 0, Tween.EaseOutStrong, Tween.LoopType.None, null, EnableClose, false);
 
 		// sound

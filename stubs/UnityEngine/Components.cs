@@ -9,20 +9,20 @@ using Pixel = System.Numerics.Vector4;
 namespace UnityEngine {
 
 	public enum ForceMode { Force, Impulse, VelocityChange }
-	public enum RigidbodyConstraints { None, FreezePosition = 14 }
+	public enum RigidbodyConstraints { FreezePosition = 14 }
 
 	// moves by its velocity each physics step
 	public class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
-		public float mass = 1, drag;
+		public float drag;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 		public Vector3 position => transform.position;
 
 		public void AddForce(Vector3 _force, ForceMode _mode = ForceMode.Force) =>
-			velocity += _mode == ForceMode.VelocityChange ? _force : _force * ((_mode == ForceMode.Impulse ? 1 : Time.deltaTime) / mass);
+			velocity += _mode == ForceMode.VelocityChange ? _force : _force * (_mode == ForceMode.Impulse ? 1 : Time.deltaTime);
 
-		public void AddTorque(Vector3 _torque) => angularVelocity += _torque * (Time.deltaTime / mass);
+		public void AddTorque(Vector3 _torque) => angularVelocity += _torque * Time.deltaTime;
 
 		internal void Step() {
 			if (isKinematic || constraints == RigidbodyConstraints.FreezePosition) {

@@ -54,7 +54,8 @@ public class Tips : MonoBehaviour {
 
 		// sound
 		Audio.Play("Audio/win", 1, .25f);
-		// Closes itself after 10 seconds; the timer isn't cancelled if Hide runs sooner.
+		// Closes itself after 10 seconds; an earlier tip's timer is cancelled.
+		CancelInvoke(nameof(TimeClose));
 		Invoke(nameof(TimeClose), 10);
 
 	}

@@ -27,7 +27,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public static void Destroy(Object _o, float _time) => Engine.Invoke(_o, _time, 0, () => Destroy(_o));
+		public static void Destroy(Object _o, float _time) => Engine.Invoke(_o, _time, 0, null, () => Destroy(_o));
 		public static void DontDestroyOnLoad(Object _o) => ((GameObject)_o).kept = true;
 
 		// a copy of the object's tree with the same names, layers and component types
@@ -131,7 +131,8 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		public void Invoke(string _method, float _time) => InvokeRepeating(_method, _time, 0);
-		public void InvokeRepeating(string _method, float _time, float _rate) => Engine.Invoke(this, _time, _rate, () => Engine.Send(this, _method));
+		public void InvokeRepeating(string _method, float _time, float _rate) => Engine.Invoke(this, _time, _rate, _method, () => Engine.Send(this, _method));
+		public void CancelInvoke(string _method) => Engine.invokes.RemoveAll(c => c.owner == this && c.method == _method);
 	}
 
 	public enum Space { Self }
@@ -185,12 +186,12 @@ namespace UnityEngine {
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static int building;
 		private static int frames;
-		private static List<(float time, float rate, Object owner, Action action)> invokes = new List<(float, float, Object, Action)>();
+		internal static List<(float time, float rate, Object owner, string method, Action action)> invokes = new List<(float, float, Object, string, Action)>();
 
 		internal static void Send(Component _c, string _method, params object[] _args) =>
 			_c.GetType().GetMethod(_method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(_c, BindingFlags.DoNotWrapExceptions, null, _args, null);
 
-		internal static void Invoke(Object _owner, float _time, float _rate, Action _action) => invokes.Add((Time.time + _time, _rate, _owner, _action));
+		internal static void Invoke(Object _owner, float _time, float _rate, string _method, Action _action) => invokes.Add((Time.time + _time, _rate, _owner, _method, _action));
 
 		private static bool Live(Component _c) => _c && _c.gameObject.activeInHierarchy && (_c as Behaviour)?.enabled != false;
 
@@ -236,7 +237,7 @@ namespace UnityEngine {
 					invokes.Remove(call);
 					if (call.owner) {
 						if (call.rate > 0) {
-							invokes.Add((call.time + call.rate, call.rate, call.owner, call.action));
+							invokes.Add((call.time + call.rate, call.rate, call.owner, call.method, call.action));
 						}
 						call.action();
 					}

@@ -106,11 +106,11 @@ public class Truck : MonoBehaviour {
 				if (gamepad.data["controlPropA"] > 0) {
 					// Each propeller yaws the vehicle away from its side; equal values cancel, so
 					// only the difference steers.
-					rotationTarget.y += (gamepad.data["controlPropA"] / 5f) * 1f;
+					rotationTarget.y += gamepad.data["controlPropA"] / 5f;
 				}
 				// B
 				if (gamepad.data["controlPropB"] > 0) {
-					rotationTarget.y -= (gamepad.data["controlPropB"] / 5f) * 1f;
+					rotationTarget.y -= gamepad.data["controlPropB"] / 5f;
 				}
 				// power forward
 				float power = gamepad.data["controlPropA"] + gamepad.data["controlPropB"];
@@ -312,7 +312,7 @@ public class Truck : MonoBehaviour {
 		grounded = Physics.CheckSphere(model.position, .15f, layerMask);
 
 		RaycastHit hit;
-		Physics.Raycast(model.position + new Vector3(0, 1, 0), -transform.up, out hit, 2f, layerMask);
+		Physics.Raycast(model.position + Vector3.up, -transform.up, out hit, 2f, layerMask);
 		// get normals
 		if (hit.normal != Vector3.zero) {
 			normal = hit.normal;
@@ -466,7 +466,7 @@ public class Truck : MonoBehaviour {
 	}
 
 	public void Animate() {
-		Tween.LocalScale(model.transform, new Vector3(.85f, 1.15f, .85f), new Vector3(1, 1, 1), .4f, 0, Tween.EaseOutBack);
+		Tween.LocalScale(model, new Vector3(.85f, 1.15f, .85f), Vector3.one, .4f, 0, Tween.EaseOutBack);
 	}
 
 	public void Restart() {

@@ -451,8 +451,8 @@ public class Truck : MonoBehaviour {
 			case 2: power = 100; break;
 		}
 		// Spawned ahead of and slightly above the barrel tip so the ball doesn't hit the barrel.
-		GameObject _ball = Instantiate(ball, elements["barrel"].position + (elements["barrel"].forward * .75f) + new Vector3(0, .1f, 0), Quaternion.identity);
-		_ball.GetComponent<Rigidbody>().AddForce(elements["barrel"].forward * power);
+		GameObject newBall = Instantiate(ball, elements["barrel"].position + (elements["barrel"].forward * .75f) + new Vector3(0, .1f, 0), Quaternion.identity);
+		newBall.GetComponent<Rigidbody>().AddForce(elements["barrel"].forward * power);
 		// truck recoil
 		sphere.AddForce(-elements["barrel"].forward * 20, ForceMode.Impulse);
 		Audio.Play("Audio/popA, Audio/popB, Audio/popC", true, .4f);
